@@ -174,13 +174,13 @@ public class LineCreator : MonoBehaviour {
 				// Key O in Termination removes the outermost shell by hand, applying the same
 				// background steps as CheckTermination.
 				objBg.transform.localScale = (Vector2)objBg.transform.localScale - Vector2.one * 0.5f;
-				Destroy(listObjectShell[(listObjectShell.Count - 1)]);
+				Destroy(listObjectShell[(listObjectShell.Count - 1)].gameObject);
 				listObjectShell.RemoveAt((listObjectShell.Count - 1));
 			}
 			else if (listObjectShell.Count == 1)
 			{
 				objBg.transform.localScale = (Vector2)objBg.transform.localScale - Vector2.one * 0.25f;
-				Destroy(listObjectShell[0]);
+				Destroy(listObjectShell[0].gameObject);
 				listObjectShell.RemoveAt(0);
 			}
 		}
