@@ -128,7 +128,7 @@ public static class Host
     {
         MapHandle map = Engine.Live<MapHandle>().FirstOrDefault();
         HandleTop top = Engine.Live<HandleTop>().FirstOrDefault();
-        if (map == null || top == null)
+        if (map == null || top == null || map.gridData == null)
             return "scene " + Engine.scene + "\n";
         StringBuilder s = new StringBuilder();
         Player ball = Engine.Live<Player>().FirstOrDefault();

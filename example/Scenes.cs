@@ -32,6 +32,7 @@ public static class Scenes
     {
         GameObject go = new GameObject(name, types);
         go.transform.SetParent(parent);
+        go.transform.localPosition = Vector3.zero;
         return go;
     }
 
