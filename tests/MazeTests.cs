@@ -176,7 +176,7 @@ public class MazeTests : GameTest
     }
 
     [Fact]
-    public void TrapBulletsCrossTheirCellsAndHittingBallLoses()
+    public void TrapBulletsCrossTheirCellsAndOneHittingBallLoses()
     {
         Play("Traps", 1);
         Assert.True(WaitFor(() => Engine.Live<Bullet>().Any()));
@@ -185,10 +185,11 @@ public class MazeTests : GameTest
         Assert.True(WaitFor(() => !bullet.gameObject.activeSelf));
         Assert.Contains(bullet.gameObject, PoolingManager.poolingManager.listBulletTrap);
 
-        Assert.True(WaitFor(() => Engine.Live<Bullet>().Any()));
-        Engine.Live<Bullet>().Single().transform.position = Game.ball.transform.position;
-        Run("wait 0.1");
-        Assert.Equal(Units.StateGame.GAME_LOSE, Units.state);
+        Play("Traps", 2);
+        Swipe("up");
+        Assert.Equal((3, 6), BallCell);
+        Assert.True(WaitFor(() => Units.state == Units.StateGame.GAME_LOSE, 3));
+        Assert.True(Game.ball == null);
         Assert.True(WaitFor(() => Shown(Top.rtLose)));
     }
 
