@@ -153,6 +153,16 @@ public class CircleTests : GameTest
     }
 
     [Fact]
+    public void NextLevelClearsGoRoundsSingleShot()
+    {
+        Play("Go_round", 1);
+        Run("tap");
+        Play("Classic", 1);
+        Run("tap", "wait 0.1");
+        Assert.Equal(1, Balls);
+    }
+
+    [Fact]
     public void PauseStopsTapsAndEscapeResumes()
     {
         Play("Classic", 1);

@@ -61,6 +61,16 @@ public class MazeTests : GameTest
         Assert.Equal(file.GetProperty("t").GetArrayLength(), Engine.Live<TrapData>().Count());
         Assert.Equal(mode == "Traps" ? 0 : file.GetProperty("h").GetArrayLength() + 1, Map.listGridHelp.Count);
         Assert.Equal(mode + " - " + level, Top.txtLevel.text);
+        Assert.Equal(mode != "Traps", Top.objHint.activeSelf);
+    }
+
+    [Fact]
+    public void NextLevelKeepsNoIceFromThePreviousMode()
+    {
+        Play("Ice_Floor", 1);
+        Play("Classic", 2);
+        Assert.Empty(Units.listIceFloor);
+        Assert.DoesNotContain(Map.listGrid, g => g.type == Grid.TypeGrid.Ice);
     }
 
     [Fact]
@@ -134,11 +144,7 @@ public class MazeTests : GameTest
         Assert.True(Game.ball == null);
         Assert.Equal(Units.StateGame.GAME_LOSE, Units.state);
         Assert.True(WaitFor(() => Shown(Top.rtLose)));
-        Run("button Button_ReplayLose");
-        Assert.True(WaitFor(() => Units.state == Units.StateGame.GAME_PLAY));
-        Assert.Equal("Enemies - 1", Top.txtLevel.text);
-        Assert.NotNull(Game.ball);
-        Run("key escape", "wait 1", "button Button_HomeLose", "wait 0.1");
+        Run("key escape", "wait 0.1");
         Assert.Equal("Home", Engine.scene);
     }
 
@@ -156,6 +162,16 @@ public class MazeTests : GameTest
         Assert.True(WaitFor(() => Units.state == Units.StateGame.GAME_LOSE, 6));
         Assert.Equal("0", Top.txtTime.text);
         Assert.True(WaitFor(() => Shown(Top.rtLose)));
+    }
+
+    [Fact]
+    public void TimeTrialCountStopsWhilePaused()
+    {
+        Play("Time_Trial", 1);
+        Run("button ButtonPause", "wait 3");
+        Assert.Equal("12", Top.txtTime.text);
+        Run("button ButtonPause");
+        Assert.True(WaitFor(() => Top.txtTime.text == "11", 2));
     }
 
     [Fact]
@@ -191,6 +207,10 @@ public class MazeTests : GameTest
         Assert.True(WaitFor(() => Units.state == Units.StateGame.GAME_LOSE, 3));
         Assert.True(Game.ball == null);
         Assert.True(WaitFor(() => Shown(Top.rtLose)));
+        HandleTop first = Top;
+        Run("button Button_ReplayLose");
+        Assert.True(WaitFor(() => first == null && Units.state == Units.StateGame.GAME_PLAY));
+        Assert.Equal("Traps - 2", Top.txtLevel.text);
     }
 
     [Fact]
