@@ -43,6 +43,7 @@ public static class Host
                     GameManager.modeGameCircle = Enum.Parse<GameManager.MODEGAME_CIRCLE>(words[2]);
                     Units.LEVEL = int.Parse(words[3]);
                 }
+                Time.timeScale = 1;
                 SceneManager.LoadSceneAsync(GameManager.SCENE_GAMEPLAY);
                 Engine.Step(frame);
                 return null;

@@ -176,12 +176,14 @@ public class LineCreator : MonoBehaviour {
 				objBg.transform.localScale = (Vector2)objBg.transform.localScale - Vector2.one * 0.5f;
 				Destroy(listObjectShell[(listObjectShell.Count - 1)].gameObject);
 				listObjectShell.RemoveAt((listObjectShell.Count - 1));
+				numberShell--;
 			}
 			else if (listObjectShell.Count == 1)
 			{
 				objBg.transform.localScale = (Vector2)objBg.transform.localScale - Vector2.one * 0.25f;
 				Destroy(listObjectShell[0].gameObject);
 				listObjectShell.RemoveAt(0);
+				numberShell--;
 			}
 		}
 

@@ -121,6 +121,9 @@ public class CircleTests : GameTest
         Assert.True(outer == null);
         Assert.Equal(1, Creator.tfContainer.childCount);
         Assert.Equal(0.75f, Creator.objBg.transform.localScale.x);
+        Run("key o", "tap");
+        Assert.Empty(Creator.listObjectShell);
+        Assert.True(WaitFor(() => Units.state == Units.StateGame.GAME_WIN));
     }
 
     [Fact]

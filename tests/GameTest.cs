@@ -7,8 +7,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Plays through the start's own commands and scenes. Every test begins on fresh prefs and at
-/// normal speed, and ends with no script exception.
+/// Plays through the start's own commands and scenes, whose play command sets normal speed.
+/// Every test begins on fresh prefs and ends with no script exception.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -24,7 +24,6 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         PlayerPrefs.DeleteAll();
-        Time.timeScale = 1;
         UnityEngine.Random.InitState(7);
         logs.Clear();
         Engine.errors.Clear();

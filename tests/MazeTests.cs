@@ -74,6 +74,13 @@ public class MazeTests : GameTest
     }
 
     [Fact]
+    public void MazeAfterCircleGameStartsAtNormalSpeed()
+    {
+        Run("play circle Classic 1", "wait 1", "play maze Classic 2", "wait 1.2");
+        Assert.Equal(Units.StateGame.GAME_PLAY, Units.state);
+    }
+
+    [Fact]
     public void SwipeFollowsCorridorsStopsAtJunctionsAndLineShrinksBack()
     {
         Play("Fog", 1);
