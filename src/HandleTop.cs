@@ -265,10 +265,12 @@ public class HandleTop : MonoBehaviour
         if (!brirara_Lib.googleMobileAdsController.rewardBasedVideo.IsLoaded())
         {
             objNoVideo.SetActive(true);
+            objVideo.SetActive(false);
         }
         else
         {
             objVideo.SetActive(true);
+            objNoVideo.SetActive(false);
         }
         SetTextDescription();
         LeanTween.scale(rtHint, Vector3.one, timeShowPopup * 0.75f).setEase(LeanTweenType.easeOutCubic);
@@ -521,8 +523,9 @@ public class HandleTop : MonoBehaviour
             LeanTween.delayedCall(1f, () =>
             {
                 Units.state = Units.StateGame.GAME_PLAY;
-                // Clearing showHint lets the replayed round buy a hint again.
+                // Clearing showHint and reward lets the replayed round buy a hint again.
                 showHint = false;
+                reward = false;
                 GamePlayController.gamePlayController.stopTime = false;
                 if(GameManager.modeGame == GameManager.ModeGame.Time_Trial)
                 {

@@ -280,6 +280,11 @@ public class MazeTests : GameTest
         Run("button Button_Hint", "button Button_Buy");
         Assert.True(WaitFor(() => Units.state == Units.StateGame.GAME_PLAY));
         Assert.Equal(27, Game.timeTrial);
+        Swipe("up", "down", "down");
+        Run("button ButtonReplay");
+        Assert.True(WaitFor(() => Units.state == Units.StateGame.GAME_PLAY));
+        Run("button Button_Hint", "button HideHint");
+        Assert.True(WaitFor(() => Units.state == Units.StateGame.GAME_PLAY));
     }
 
     [Fact]
