@@ -393,14 +393,14 @@ public class HandleTop : MonoBehaviour
     }
     public void CreateEffectTimeHint()
     {
-        GameObject x = Instantiate(objEffectTimeHint, txtTime.transform.position, Quaternion.identity);
+        GameObject effect = Instantiate(objEffectTimeHint, txtTime.transform.position, Quaternion.identity);
         // The effect object lives for one second.
-        Destroy(x, 1f);
+        Destroy(effect, 1f);
     }
     public void CreateEffectKillEnemies(Vector3 position)
     {
-        GameObject x = Instantiate(objEffectEnemies, position, Quaternion.identity);
-        Destroy(x, 0.75f);
+        GameObject effect = Instantiate(objEffectEnemies, position, Quaternion.identity);
+        Destroy(effect, 0.75f);
     }
     public IEnumerator ShowTextNotEnoughtCoin()
     {

@@ -511,7 +511,7 @@ public class LineCreator : MonoBehaviour {
 	}
 
 
-	public void CheckTermeri() {
+	public void StartCheckTermination() {
 		StartCoroutine(CheckTermination());
 	}
 

@@ -82,7 +82,7 @@ public class Player : MonoBehaviour
 
         if (PlayerPrefs.GetInt("HELPGAME") == 1)
         {
-            HandleHaneHelp();
+            HandleHandHelp();
         }
     }
 
@@ -115,7 +115,7 @@ public class Player : MonoBehaviour
             }
             else
             {
-                StartCoroutine(DrawLine_Preview(listGridDir[listGridDir.Count - 1], _grid));
+                StartCoroutine(DrawLine_Previous(listGridDir[listGridDir.Count - 1], _grid));
             }
         }
         else
@@ -143,7 +143,7 @@ public class Player : MonoBehaviour
             yield return null;
         }
     }
-    IEnumerator DrawLine_Preview(Grid gridStart, Grid gridEnd)
+    IEnumerator DrawLine_Previous(Grid gridStart, Grid gridEnd)
     {
         float time = 0f;
         // Runs 0.082 s but interpolates over 0.1 s, so the tip gets about 82% of the way back
@@ -217,7 +217,7 @@ public class Player : MonoBehaviour
         }
     }
 
-    public void HandleHaneHelp()
+    public void HandleHandHelp()
     {
         // Fixed hints for tutorial steps 0 to 7; any other step shows no hand.
         if (GamePlayController.gamePlayController.step == 0)

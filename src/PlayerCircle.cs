@@ -32,7 +32,7 @@ public class PlayerCircle : MonoBehaviour
             Destroy(obj);
             lineCreator.CreateEffectBall(gameObject);
             if (LineCreator.flagTermination)
-                lineCreator.CheckTermeri();
+                lineCreator.StartCheckTermination();
         }
         else if (obj == lineCreator.renderCircleMidle.gameObject)
         {

@@ -23,13 +23,13 @@ public class ReadMap : MonoBehaviour
 
         Units.FINISH = new Index(N["f"]["y"].AsInt, N["f"]["x"].AsInt);
 
-        JSONArray helpCount = N["h"].AsArray;
+        JSONArray arrHelp = N["h"].AsArray;
         Units.listHelp = new List<Index>();
 
-        for (int i = 0; i < helpCount.Count; i++)
+        for (int i = 0; i < arrHelp.Count; i++)
         {
-            int colHelp = helpCount[i]["x"].AsInt;
-            int rowHelp = helpCount[i]["y"].AsInt;
+            int colHelp = arrHelp[i]["x"].AsInt;
+            int rowHelp = arrHelp[i]["y"].AsInt;
             Units.listHelp.Add(new Index(rowHelp, colHelp));
         }
 
