@@ -69,8 +69,7 @@ public class Grid : MonoBehaviour
     /// </summary>
     public bool CheckSymmetry(DirectionGrid dir)
     {
-        int a = (int)dir;
-        if (a % 2 != (int)listDirectionMove[0] % 2) return false;
+        if ((int)dir % 2 != (int)listDirectionMove[0] % 2) return false;
         return true;
     }
 }

@@ -505,15 +505,13 @@ public class HandleTop : MonoBehaviour
             {
                 Units.rotateMap = false;
                 Vector3 scale = GamePlayController.gamePlayController.mapHandle.tfContainer.localScale;
-                float nextScaleX = scale.x * -1f;
-                GamePlayController.gamePlayController.mapHandle.tfContainer.localScale = new Vector3(nextScaleX, scale.y, scale.z);
+                GamePlayController.gamePlayController.mapHandle.tfContainer.localScale = new Vector3(-scale.x, scale.y, scale.z);
             }
             else
             {
                 Units.rotateMap = true;
                 Vector3 scale = GamePlayController.gamePlayController.mapHandle.tfContainer.localScale;
-                float nextScaleY = scale.y * -1f;
-                GamePlayController.gamePlayController.mapHandle.tfContainer.localScale = new Vector3(scale.x, nextScaleY, scale.z);
+                GamePlayController.gamePlayController.mapHandle.tfContainer.localScale = new Vector3(scale.x, -scale.y, scale.z);
             }
             GamePlayController.gamePlayController.StopTime();
             GamePlayController.gamePlayController.mapHandle.SetStart_Finish();

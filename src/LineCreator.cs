@@ -174,8 +174,8 @@ public class LineCreator : MonoBehaviour {
 				// Key O in Termination removes the outermost shell by hand, applying the same
 				// background steps as CheckTermination.
 				objBg.transform.localScale = (Vector2)objBg.transform.localScale - Vector2.one * 0.5f;
-				Destroy(listObjectShell[(listObjectShell.Count - 1)].gameObject);
-				listObjectShell.RemoveAt((listObjectShell.Count - 1));
+				Destroy(listObjectShell[listObjectShell.Count - 1].gameObject);
+				listObjectShell.RemoveAt(listObjectShell.Count - 1);
 				numberShell--;
 			}
 			else if (listObjectShell.Count == 1)
@@ -304,11 +304,10 @@ public class LineCreator : MonoBehaviour {
 			GameObject g = Instantiate(playerPrefab);
 			g.transform.SetParent(objBallRotate.transform);
 			playerGoRound = g.GetComponent<PlayerCircle>();
-			Vector2 pos = new Vector2(3.75f, 0);
-			g.transform.localPosition = pos;
+			g.transform.localPosition = new Vector2(3.75f, 0);
 			// Degrees added per frame, so orbit speed depends on frame rate. With speedRotate 1.5
 			// and speedBallRotate 0.5 that is 1 degree per frame.
-			StartCoroutine(Rotate(objBallRotate.transform, ((3f / mapLevel.speedRotate)) * speedBallRotate));
+			StartCoroutine(Rotate(objBallRotate.transform, 3f / mapLevel.speedRotate * speedBallRotate));
 		}
 
 	}
@@ -372,12 +371,12 @@ public class LineCreator : MonoBehaviour {
 				Debug.Log("-------------Line New----------     " + shell[j].ToString());
 			}
 
-			lineGO.name = (shell[j].ToString());
+			lineGO.name = shell[j].ToString();
 			listObjShell.Add(lineGO);
 
 			for (int t = 0; t < lngtLine; ++t)
 			{
-				Vector2 dir = (Quaternion.Euler(0, 0, i) * (Vector3)v2);
+				Vector2 dir = Quaternion.Euler(0, 0, i) * (Vector3)v2;
 				activeLine.UpdateLine(dir);
 				i += 1;
 			}
@@ -392,7 +391,7 @@ public class LineCreator : MonoBehaviour {
 			case GameManager.MODEGAME_CIRCLE.Classic:
 				{
 					float M = 0;
-					for (int i = (numberShell - 1); i >= 0; --i)
+					for (int i = numberShell - 1; i >= 0; --i)
 					{
 						// Ring scale is 1 + 0.5 * index, so indexes 0, 1, 2 give 1, 1.5, 2. The
 						// outermost shell starts first and each inner one follows 0.15 s later:
@@ -406,7 +405,7 @@ public class LineCreator : MonoBehaviour {
 			case GameManager.MODEGAME_CIRCLE.Termination:
 				{
 					float M = 0;
-					for (int i = (numberShell - 1); i >= 0; --i)
+					for (int i = numberShell - 1; i >= 0; --i)
 					{
 						float k = (i + 1) - (i * 0.5f);
 						StartCoroutine(ScaleCircle(listObjectShell[i].gameObject, Vector2.zero, new Vector2(k, k), M * 0.15f));
@@ -432,7 +431,7 @@ public class LineCreator : MonoBehaviour {
 					else
 					{
 						float M = 0;
-						for (int i = (numberShell - 1); i >= 0; --i)
+						for (int i = numberShell - 1; i >= 0; --i)
 						{
 							float k = (i + 1) - (i * 0.5f);
 							StartCoroutine(ScaleCircle(listObjectShell[i].gameObject, Vector2.zero, new Vector2(k, k), M * 0.15f));
@@ -521,7 +520,7 @@ public class LineCreator : MonoBehaviour {
 		// Waits one frame so objects passed to Destroy this frame are actually gone before the
 		// outermost shell, the last list entry, is checked.
 		yield return null;
-		if (listObjectShell[(numberShell - 1)].CheckTermination())
+		if (listObjectShell[numberShell - 1].CheckTermination())
 		{
 			numberShell--;
 			listObjectShell[numberShell].isRotate = false;
@@ -573,8 +572,7 @@ public class LineCreator : MonoBehaviour {
 			time += Time.deltaTime;
 			// Mathf.Lerp clamps t, so overshooting time on the last frame still ends exactly at
 			// end.
-			float color = Mathf.Lerp(start, end, time / timeAlpha);
-			colorImg.a = color;
+			colorImg.a = Mathf.Lerp(start, end, time / timeAlpha);
 			img.color = colorImg;
 			yield return null;
 		}

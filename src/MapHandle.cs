@@ -71,7 +71,7 @@ public class MapHandle : MonoBehaviour
     public void MultiScene()
     {
         float fixedWidth = 0.5625f;
-        float currentWidth = (float)Screen.width / (float)Screen.height;
+        float currentWidth = (float)Screen.width / Screen.height;
         // Scales against a 9:16 width, so a 1080x2340 screen gives (1080/2340)/0.5625 ≈ 0.82.
         float ratioHeight = currentWidth / fixedWidth;
 
@@ -182,9 +182,7 @@ public class MapHandle : MonoBehaviour
                     indexY = i - row / 2;
                 }
 
-                Vector2 position = new Vector2(indexX, indexY);
-
-                grid.transform.localPosition = position;
+                grid.transform.localPosition = new Vector2(indexX, indexY);
 
                 grid.SetPosition(i, j);
 

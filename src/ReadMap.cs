@@ -39,17 +39,12 @@ public class ReadMap : MonoBehaviour
 
         for (int i = 0; i < arr.Count; i++)
         {
-            Wall wall;
-            wall = new Wall();
+            Wall wall = new Wall();
 
             // Wall points are stored as Index(x, y), unlike start and help, and MapHandle reads
             // them that way.
-            Index index_1 = new Index(arr[i]["o"]["x"].AsInt, arr[i]["o"]["y"].AsInt);
-
-            Index index_2 = new Index(arr[i]["d"]["x"].AsInt, arr[i]["d"]["y"].AsInt);
-
-            wall.index_O = index_1;
-            wall.index_D = index_2;
+            wall.index_O = new Index(arr[i]["o"]["x"].AsInt, arr[i]["o"]["y"].AsInt);
+            wall.index_D = new Index(arr[i]["d"]["x"].AsInt, arr[i]["d"]["y"].AsInt);
 
             Units.listWall.Add(wall);
         }
@@ -93,20 +88,15 @@ public class ReadMap : MonoBehaviour
 
             for (int i = 0; i < arrTraps.Count; i++)
             {
-                Trap trap;
-                trap = new Trap();
+                Trap trap = new Trap();
 
                 trap.d = arrTraps[i]["d"].Value;
                 trap.f = arrTraps[i]["f"].AsFloat;
                 trap.s = arrTraps[i]["s"].AsFloat;
                 trap.ds = arrTraps[i]["ds"].AsFloat;
 
-                Index index_1 = new Index(arrTraps[i]["v1"]["x"].AsInt, arrTraps[i]["v1"]["y"].AsInt);
-
-                Index index_2 = new Index(arrTraps[i]["v2"]["x"].AsInt, arrTraps[i]["v2"]["y"].AsInt);
-
-                trap.v1 = index_1;
-                trap.v2 = index_2;
+                trap.v1 = new Index(arrTraps[i]["v1"]["x"].AsInt, arrTraps[i]["v1"]["y"].AsInt);
+                trap.v2 = new Index(arrTraps[i]["v2"]["x"].AsInt, arrTraps[i]["v2"]["y"].AsInt);
 
                 Units.listTrap.Add(trap);
             }
