@@ -19,7 +19,7 @@ public class GameManager
         Go_round=3,
     }
     /// <summary>
-    /// Stored mode; GetDirection reads it to turn on the countdown for Time_Trial.
+    /// Stored mode; GamePlayController.Start reads it to turn on the countdown for Time_Trial.
     /// </summary>
     public static GameManager.ModeGame modeGame;
     public static GameManager.MODEGAME_CIRCLE modeGameCircle;
